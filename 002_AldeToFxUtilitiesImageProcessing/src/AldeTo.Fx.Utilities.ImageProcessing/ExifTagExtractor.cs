@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Text;
-using AldeTo.Fx.Utilities.Encoder;
+using AldeTo.Fx.Utilities.Encoding;
 using AldeTo.Fx.FileTags.Exif;
 
 namespace AldeTo.Fx.Utilities.ImageProcessing {
@@ -42,7 +42,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing {
         try {
           pi = img.GetPropertyItem(tagCode);
 
-          v = Encoding.UTF8.GetString(pi.Value, 0, pi.Value.Length - 1);
+          v = System.Text.Encoding.UTF8.GetString(pi.Value, 0, pi.Value.Length - 1);
         }
         catch {
           //suppress errors, return blank

@@ -345,7 +345,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
 
             byte[] sortedFieldBytes = SortIFDFieldBytes(e, fieldBytes);
 
-            result.TagId = (ExifFieldCode)GetUIntValue(sortedFieldBytes.ChopByteArray(0, 2));
+            result.TagId = (AldeTo.Fx.FileTags.Exif.TagCode)GetUIntValue(sortedFieldBytes.ChopByteArray(0, 2));
             result.TypeId = (IFDFieldElementType)GetUIntValue(sortedFieldBytes.ChopByteArray(2, 2));
 
             result.Count = GetUIntValue(sortedFieldBytes.ChopByteArray(4, 4));

@@ -14,7 +14,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing.Tests
     [Collection("Test images")]
     public class TiffTagExtractorTests
     {
-        private static readonly string ExifJpeg = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "exif-ii.jpg");
+        internal static readonly string ExifJpeg = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "exif-ii.jpg");
 
         [Fact]
         public void GetAllTiffTagsReadsIFD0()
@@ -55,7 +55,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing.Tests
     [Collection("Test images")]
     public class ExifTagExtractorTests
     {
-        private static readonly string ExifJpeg = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "exif-ii.jpg");
+        private static readonly string ExifJpeg = TiffTagExtractorTests.ExifJpeg;
 
         [Fact]
         public void LoadImageFillsOneTagPerCode()

@@ -195,8 +195,8 @@ namespace AldeTo.Fx.Security.Cryptography
 
         private static void GetKeys(out byte[] key, out byte[] IV)
         {
-            key = Encoding.UTF8.GetBytes(StringSelfPadding(baseInitString, 32));
-            IV = Encoding.UTF8.GetBytes(StringSelfPadding(baseInitString, 16));
+            key = Encoding.UTF8.GetBytes(StringSelfPadding(baseInitString, 32)).Take(32).ToArray();
+            IV = Encoding.UTF8.GetBytes(StringSelfPadding(baseInitString, 16)).Take(16).ToArray();
         }
     }
 }

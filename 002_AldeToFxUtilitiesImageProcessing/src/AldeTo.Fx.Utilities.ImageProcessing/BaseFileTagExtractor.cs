@@ -28,7 +28,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
         {
             byte[] buffer = new byte[bytes];
 
-            using (var reader = fi.Open(FileMode.Open))
+            using (var reader = fi.Open(FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 reader.Read(buffer, 0, buffer.Length);
             }
@@ -54,11 +54,11 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
         }
         public static uint GetUIntValue(byte[] array)
         {
-            return BitConverter.ToUInt16(array, 0);
+            return BitConverter.ToUInt32(array, 0);
         }
         public static int GetIntValue(byte[] array)
         {
-            return BitConverter.ToInt16(array, 0);
+            return BitConverter.ToInt32(array, 0);
         }
         public static int GetSIntValue(byte[] array)
         {
@@ -76,16 +76,16 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
         {
             return new Rational
             {
-                Numerator = BitConverter.ToUInt16(array, 0),
-                Denominator = BitConverter.ToUInt16(array, 4)
+                Numerator = BitConverter.ToUInt32(array, 0),
+                Denominator = BitConverter.ToUInt32(array, 4)
             };
         }
         public static Rational GetSRationalValue(byte[] array)
         {
             return new Rational
             {
-                Numerator = BitConverter.ToInt16(array, 0),
-                Denominator = BitConverter.ToInt16(array, 4)
+                Numerator = BitConverter.ToInt32(array, 0),
+                Denominator = BitConverter.ToInt32(array, 4)
             };
         }
         public static IFDFieldElementType GetTagValueType(byte[] array)
@@ -101,6 +101,8 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
                     result = GetStringValue(array);
                     break;
                 case "INT16":
+                    result = (short)GetShortValue(array);
+                    break;
                 case "TAGTYPECODE":
                 case "VALUEELEMENTTYPE":
                     result = (int)GetShortValue(array);

@@ -35,7 +35,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
                     result = GetValue<string>(t.Value.ToArray());
                     break;
                 case IFDFieldElementType.UShort:
-                    result = GetValue<uint>(t.Value.ToArray()).ToString();
+                    result = GetValue<ushort>(t.Value.ToArray()).ToString();
                     break;
                 case IFDFieldElementType.ULong:
                     result = GetValue<ulong>(t.Value.ToArray()).ToString();
@@ -112,7 +112,14 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
                 ShiftBytes(ref result, bytes, 0, 2);
                 ShiftBytes(ref result, bytes, 2, 2);
                 ShiftBytes(ref result, bytes, 4, 4);
-                ShiftBytes(ref result, bytes, 8, 4);
+
+                // A value that fits in the field is sorted element by element; an offset as a whole.
+                IFDTagTypesDictionary itt = new IFDTagTypesDictionary();
+                IFDFieldElementType type = (IFDFieldElementType)BitConverter.ToUInt16(result, 2);
+                int elementLength = itt.ContainsKey(type) && itt[type].BytesLength < 4
+                    && BitConverter.ToUInt32(result, 4) * (long)itt[type].BytesLength <= 4 ? itt[type].BytesLength : 4;
+                for (int i = 8; i < 12; i += elementLength)
+                    ShiftBytes(ref result, bytes, i, elementLength);
 
 
                 return result;
@@ -139,10 +146,6 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
                 {
                     result = i;
                     break;
-                }
-                else
-                {
-                    i++;
                 }
             }
             return result;
@@ -261,7 +264,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
             var sortedfieldsNoBytes = SortBytes(e, chop);
 
 
-            var fieldsNo = GetIntValue(sortedfieldsNoBytes);
+            var fieldsNo = (int)GetShortValue(sortedfieldsNoBytes);
 
             if (fieldsNo < 0 || blockDataOffset + 2 + ((long)fieldsNo * 12) + 4 > bytes.Count)
             {
@@ -345,8 +348,8 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
 
             byte[] sortedFieldBytes = SortIFDFieldBytes(e, fieldBytes);
 
-            result.TagId = (AldeTo.Fx.FileTags.Exif.TagCode)GetUIntValue(sortedFieldBytes.ChopByteArray(0, 2));
-            result.TypeId = (IFDFieldElementType)GetUIntValue(sortedFieldBytes.ChopByteArray(2, 2));
+            result.TagId = (AldeTo.Fx.FileTags.Exif.TagCode)GetUShortValue(sortedFieldBytes.ChopByteArray(0, 2));
+            result.TypeId = (IFDFieldElementType)GetUShortValue(sortedFieldBytes.ChopByteArray(2, 2));
 
             result.Count = GetUIntValue(sortedFieldBytes.ChopByteArray(4, 4));
             result.Value = fieldBytes.ChopByteArray(8, 4);

@@ -38,6 +38,35 @@ namespace AldeTo.Fx.Utilities.ImageProcessing.Tests
         }
 
         [Fact]
+        public void GetAllTiffTagsReadsBigEndianApp1AtOddOffset()
+        {
+            // Data/exif-mm.jpg: a 5-byte comment after SOI, then an Exif APP1 segment in "MM" order.
+            var fields = TiffTagExtractor.GetAllTiffTags(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "exif-mm.jpg"));
+
+            Assert.Equal(new[] { "70000", null, "6", "v1\0\0" }, fields.Select(f => f.Text).ToArray());
+            Assert.Equal(62u, fields[1].ValueOffset);
+        }
+
+        [Fact]
+        public void LoadImageWhileAnotherReaderHoldsTheFile()
+        {
+            using (File.Open(ExifJpeg, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal(6, TiffTagExtractor.GetAllTiffTags(ExifJpeg).Count);
+        }
+
+        [Fact]
+        public void GetValueReadsTheWholeWidthOfEachType()
+        {
+            byte[] rational = BitConverter.GetBytes(-70000).Concat(BitConverter.GetBytes(7)).ToArray();
+
+            Assert.Equal((short)-2, BaseFileTagExtractor.GetValue<short>(BitConverter.GetBytes((short)-2)));
+            Assert.Equal(4000000000u, BaseFileTagExtractor.GetValue<uint>(BitConverter.GetBytes(4000000000u)));
+            Assert.Equal(-70000, BaseFileTagExtractor.GetValue<int>(BitConverter.GetBytes(-70000)));
+            Assert.Equal(4294897296L, BaseFileTagExtractor.GetValue<Rational>(rational).Numerator);
+            Assert.Equal(-10000d, BaseFileTagExtractor.GetSRationalValue(rational).Value);
+        }
+
+        [Fact]
         public void GetTiffTagFindsOneFieldOrNull()
         {
             Assert.Equal(TagCode.Orientation, TiffTagExtractor.GetTiffTag(ExifJpeg, (int)TagCode.Orientation).TagId);

@@ -28,7 +28,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing {
         tempTagValue = GetExifTag(fi.FullName, tagCode);
         tag = new Tag() { Id = (uint)tagCode, Value = tempTagValue };
 
-        Tags.Add((AldeTo.Fx.FileTags.Exif.TagCode)tagCode, tag);
+        Tags.Add((TagCode)tagCode, tag);
       }
     }
     /// <summary>

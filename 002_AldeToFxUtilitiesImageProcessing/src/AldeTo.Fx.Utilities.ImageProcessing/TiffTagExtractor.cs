@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AldeTo.Fx.FileTags.Common;
+using AldeTo.Fx.FileTags.Exif;
 using AldeTo.Fx.FileTags.Tiff;
 using AldeTo.Fx.Utilities.Encoding;
 
@@ -117,7 +118,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
                 IFDTagTypesDictionary itt = new IFDTagTypesDictionary();
                 IFDFieldElementType type = (IFDFieldElementType)BitConverter.ToUInt16(result, 2);
                 int elementLength = itt.ContainsKey(type) && itt[type].BytesLength < 4
-                    && BitConverter.ToUInt32(result, 4) * (long)itt[type].BytesLength <= 4 ? itt[type].BytesLength : 4;
+                    && BitConverter.ToUInt32(result, 4) * itt[type].BytesLength <= 4 ? itt[type].BytesLength : 4;
                 for (int i = 8; i < 12; i += elementLength)
                     ShiftBytes(ref result, bytes, i, elementLength);
 
@@ -280,30 +281,29 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
 
             var sortedOffsetBytes = SortBytes(e, chopFirstIFD);
 
-            var indexOf = GetIntValue(sortedOffsetBytes);
-            result.OffsetTo1stIFD = (uint)indexOf;
+            result.OffsetTo1stIFD = GetUIntValue(sortedOffsetBytes);
 
             return result;
         }
 
-        private List<byte> GetIFDFieldsBytes(List<byte> bytes, int p, int count)
+        private List<byte> GetIFDFieldsBytes(List<byte> bytes, int blockDataOffset, int count)
         {
-            var result = bytes.ToArray().ChopByteArray(p + 2, count * (12));
+            var result = bytes.ToArray().ChopByteArray(blockDataOffset + 2, count * (12));
 
             return result.ToList();
         }
 
-        private byte[] SortBytes(Endianness e, byte[] fieldsCountBytes)
+        private byte[] SortBytes(Endianness e, byte[] bytes)
         {
-            byte[] result = new byte[fieldsCountBytes.Length];
+            byte[] result = new byte[bytes.Length];
 
             if (e == Endianness.BigEndian)
             {
-                ShiftBytes(ref result, fieldsCountBytes, 0, fieldsCountBytes.Length);
+                ShiftBytes(ref result, bytes, 0, bytes.Length);
             }
             else
             {
-                result = fieldsCountBytes;
+                result = bytes;
             }
 
             return result;
@@ -348,7 +348,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
 
             byte[] sortedFieldBytes = SortIFDFieldBytes(e, fieldBytes);
 
-            result.TagId = (AldeTo.Fx.FileTags.Exif.TagCode)GetUShortValue(sortedFieldBytes.ChopByteArray(0, 2));
+            result.TagId = (TagCode)GetUShortValue(sortedFieldBytes.ChopByteArray(0, 2));
             result.TypeId = (IFDFieldElementType)GetUShortValue(sortedFieldBytes.ChopByteArray(2, 2));
 
             result.Count = GetUIntValue(sortedFieldBytes.ChopByteArray(4, 4));
@@ -360,7 +360,7 @@ namespace AldeTo.Fx.Utilities.ImageProcessing
             if (((int)result.TagId) > 0 && itt.ContainsKey(result.TypeId))
             {
 
-                result.IsOffset = (((long)result.Count) * itt[result.TypeId].BytesLength > 4);
+                result.IsOffset = (result.Count * itt[result.TypeId].BytesLength > 4);
 
                 result.Value = sortedFieldBytes.ChopByteArray(8, 4);
             }

@@ -134,14 +134,14 @@ namespace AldeTo.Fx.Security.Cryptography
         /// </summary>
         public static string ConvertToNumbersString(byte[] Input)
         {
-            System.Text.StringBuilder i = new System.Text.StringBuilder();
+            StringBuilder result = new StringBuilder();
 
             foreach (var b in Input)
             {
-                i.AppendFormat("{0:000}", b);
+                result.AppendFormat("{0:000}", b);
             }
 
-            return i.ToString();
+            return result.ToString();
         }
 
         /// <summary>
@@ -149,12 +149,12 @@ namespace AldeTo.Fx.Security.Cryptography
         /// </summary>
         public static byte[] ConvertFromNumbersString(string Input)
         {
-            byte[] i = new byte[Input.Length / 3];
+            byte[] result = new byte[Input.Length / 3];
 
-            for (int ix = 0; ix < (Input.Length / 3); ix++)
-                i[ix] = byte.Parse(Input.Substring(ix * 3, 3));
+            for (int i = 0; i < (Input.Length / 3); i++)
+                result[i] = byte.Parse(Input.Substring(i * 3, 3));
 
-            return i;
+            return result;
         }
     }
 

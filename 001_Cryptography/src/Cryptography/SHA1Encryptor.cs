@@ -15,9 +15,9 @@ namespace AldeTo.Fx.Security.Cryptography
 
         public static string Encrypt(string Input)
         {
-            SHA1Managed c = new SHA1Managed();
+            SHA1Managed sha1 = new SHA1Managed();
             var inp = UTF8Encoding.UTF8.GetBytes(Input);
-            var hash = c.ComputeHash(inp);
+            var hash = sha1.ComputeHash(inp);
             return UTF8Encoding.UTF8.GetString(hash);
         }
     }

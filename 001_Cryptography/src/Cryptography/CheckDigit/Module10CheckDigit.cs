@@ -26,11 +26,11 @@ namespace AldeTo.Fx.Cryptography.CheckDigit
 
 			for (uint i = 0; i < nro_digitos; i++)
 			{
-				tmpSum += AldeTo.Fx.Utilities.DataTransformation.Numbers.GetDigitAt(v, i) * Ponderer[contadorPonderador];
+				tmpSum += Numbers.GetDigitAt(v, i) * Ponderer[contadorPonderador];
 				contadorPonderador = (contadorPonderador == Ponderer.Length - 1) ? 0 : contadorPonderador + 1;
 			}
 
-			uint finalDigitValue = AldeTo.Fx.Utilities.DataTransformation.Numbers.GetDigitAt(tmpSum, 0);
+			uint finalDigitValue = Numbers.GetDigitAt(tmpSum, 0);
 			result = 10 - finalDigitValue;
 			if (result == 10)
 				result = 0;
